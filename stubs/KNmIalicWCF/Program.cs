@@ -1,5 +1,5 @@
 // Stand-in for the application server, which can't be had here: it hosts IDataService over net.tcp
-// on localhost, keeps the login and company of each session and an in-memory table of rows per
+// on localhost, keeps for each session its login, its company and an in-memory table of rows per
 // provider name, and computes every answer from what it is sent and what it holds.
 using System;
 using System.Collections.Generic;
