@@ -40,8 +40,9 @@ namespace KNmIalicBD
         #region IAppServer Members
 
         /// <summary>
-        /// On a communication failure or timeout this reconnects, logs in again and retries once;
-        /// an error during the retry is not caught here and leaves the method unwrapped.
+        /// On a communication failure this reconnects, logs in again and retries once; an error
+        /// during the retry is not caught here and leaves the method unwrapped. A timeout is not
+        /// retried, because the server may already have applied the batch.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -73,15 +74,9 @@ namespace KNmIalicBD
                 }
                 return obj;
             }
-            catch (TimeoutException)
+            catch (TimeoutException timeoutException)
             {
-                this.InicializaServer();
-                obj = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj == null)
-                {
-                    return DBNull.Value;
-                }
-                return obj;
+                throw new COMException(timeoutException.GetType().FullName.ToString() + this.Message.ToString());
             }
             catch (Exception exception1)
             {
@@ -532,8 +527,8 @@ namespace KNmIalicBD
         }
 
         /// <summary>
-        /// On a communication failure or timeout this reconnects, logs in again and retries the
-        /// same payload once.
+        /// On a communication failure this reconnects, logs in again and retries the same payload
+        /// once. A timeout is not retried, because the server may already have run the SQL.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -560,14 +555,9 @@ namespace KNmIalicBD
                 pDataOUT = objArray3;
                 num = numTemp;
             }
-            catch (TimeoutException)
+            catch (TimeoutException timeoutException)
             {
-                this.InicializaServer();
-                object[] objArray4 = (object[])pDataIN;
-                object[] objArray5 = null;
-                numTemp = this.com.EjecutarSQL(objArray4, out objArray5, out pStError);
-                pDataOUT = objArray5;
-                num = numTemp;
+                throw new COMException(timeoutException.GetType().FullName.ToString() + "  " + this.Message.ToString());
             }
             catch (Exception exception1)
             {
@@ -692,8 +682,12 @@ namespace KNmIalicBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Replaces the channel without closing the previous one; the new channel must be in
+            // The previous channel is aborted, as it may have failed; the new channel must be in
             // place before any other member is used.
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ServiceWrapper<IDataService>(valueA, valueB).Channel;
         }
 

@@ -163,15 +163,21 @@ namespace KNmIalicBD.Tests
         }
 
         [Fact]
-        public void EjecutarSQLReconnectsLogsInAgainAndRetries()
+        public void ReconnectRetriesProgresoButNotWritesThatTimedOut()
         {
-            object dataOut;
-            string error;
-            this.client.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error);
+            KNmIalic updating = this.Connect("luis");
+            KNmIalic executing = this.Connect("eva");
             this.host.Close();
             this.host = DataService.Open(this.port);
-            Assert.Equal(1, this.client.EjecutarSQL(new object[] { "SELECT 2" }, out dataOut, out error));
-            Assert.Equal(new object[] { "ana", null, "SELECT 2" }, dataOut);
+            object dataOut;
+            string error;
+            Assert.Equal(1, this.client.Progreso(new object[] { 40 }, out dataOut, out error));
+            Assert.Equal(new object[] { "ana", null, 40 }, dataOut);
+            // Under Mono the first call after the restart times out; a write is not sent again.
+            int errorCount;
+            object ownerData = "";
+            Assert.EndsWith("por favor ingrese nuevamente", Assert.Throws<COMException>(() => updating.AS_ApplyUpdates("Clientes", "uno", 0, out errorCount, ref ownerData)).Message);
+            Assert.EndsWith("por favor ingrese nuevamente", Assert.Throws<COMException>(() => executing.EjecutarSQL(new object[] { "DELETE" }, out dataOut, out error)).Message);
         }
 
         [Fact]
