@@ -80,9 +80,7 @@ namespace KNmIalicBD
             }
             catch (Exception exception1)
             {
-                Exception exception = exception1;
-                Exception exception2 = exception;
-                throw new COMException(exception2.GetType().FullName.ToString() + exception.Message.ToString());
+                throw new COMException(exception1.GetType().FullName.ToString() + exception1.Message.ToString());
             }
         }
 
@@ -142,9 +140,7 @@ namespace KNmIalicBD
             }
             catch (Exception exception1)
             {
-                Exception exception = exception1;
-                Exception exception2 = exception;
-                throw new COMException(exception2.GetType().FullName.ToString() + exception.Message.ToString());
+                throw new COMException(exception1.GetType().FullName.ToString() + exception1.Message.ToString());
             }
         }
 
@@ -183,9 +179,7 @@ namespace KNmIalicBD
             }
             catch (Exception exception1)
             {
-                Exception exception = exception1;
-                Exception exception2 = exception;
-                throw new COMException(exception2.GetType().FullName.ToString() + exception.Message.ToString());
+                throw new COMException(exception1.GetType().FullName.ToString() + exception1.Message.ToString());
             }
         }
 
@@ -210,9 +204,7 @@ namespace KNmIalicBD
             }
             catch (Exception exception1)
             {
-                Exception exception = exception1;
-                Exception exception2 = exception;
-                throw new COMException(exception2.GetType().FullName.ToString() + exception.Message.ToString());
+                throw new COMException(exception1.GetType().FullName.ToString() + exception1.Message.ToString());
             }
         }
 
@@ -237,9 +229,7 @@ namespace KNmIalicBD
             }
             catch (Exception exception1)
             {
-                Exception exception = exception1;
-                Exception exception2 = exception;
-                throw new COMException(exception2.GetType().FullName.ToString() + exception.Message.ToString());
+                throw new COMException(exception1.GetType().FullName.ToString() + exception1.Message.ToString());
             }
         }
 
@@ -264,9 +254,7 @@ namespace KNmIalicBD
             }
             catch (Exception exception1)
             {
-                Exception exception = exception1;
-                Exception exception2 = exception;
-                throw new COMException(exception2.GetType().FullName.ToString() + exception.Message.ToString());
+                throw new COMException(exception1.GetType().FullName.ToString() + exception1.Message.ToString());
             }
         }
         /// <summary>
@@ -292,9 +280,7 @@ namespace KNmIalicBD
             }
             catch (Exception exception1)
             {
-                Exception exception = exception1;
-                Exception exception2 = exception;
-                throw new COMException(exception2.GetType().FullName.ToString() + exception.Message.ToString());
+                throw new COMException(exception1.GetType().FullName.ToString() + exception1.Message.ToString());
             }
         }
 
@@ -338,9 +324,7 @@ namespace KNmIalicBD
             }
             catch (Exception exception1)
             {
-                Exception exception = exception1;
-                Exception exception2 = exception;
-                throw new COMException(exception2.Message);
+                throw new COMException(exception1.Message);
             }
             return num;
         }
@@ -381,9 +365,7 @@ namespace KNmIalicBD
             }
             catch (Exception exception1)
             {
-                Exception exception = exception1;
-                Exception exception2 = exception;
-                throw new COMException(exception2.GetType().FullName.ToString() + exception.Message.ToString());
+                throw new COMException(exception1.GetType().FullName.ToString() + exception1.Message.ToString());
             }
             return num;
         }
@@ -409,9 +391,7 @@ namespace KNmIalicBD
             }
             catch (Exception exception1)
             {
-                Exception exception = exception1;
-                Exception exception2 = exception;
-                throw new COMException(exception2.GetType().FullName.ToString() + "  " + exception.Message.ToString());
+                throw new COMException(exception1.GetType().FullName.ToString() + "  " + exception1.Message.ToString());
             }
         }
 
@@ -435,9 +415,7 @@ namespace KNmIalicBD
             }
             catch (Exception exception1)
             {
-                Exception exception = exception1;
-                Exception exception2 = exception;
-                throw new COMException(exception2.GetType().FullName.ToString() + "  " + exception.Message.ToString());
+                throw new COMException(exception1.GetType().FullName.ToString() + "  " + exception1.Message.ToString());
             }
         }
 
@@ -464,9 +442,7 @@ namespace KNmIalicBD
             }
             catch (Exception exception1)
             {
-                Exception exception = exception1;
-                Exception exception2 = exception;
-                throw new COMException(exception2.GetType().FullName.ToString() + "  " + exception.Message.ToString());
+                throw new COMException(exception1.GetType().FullName.ToString() + "  " + exception1.Message.ToString());
             }
         }
 
@@ -493,9 +469,7 @@ namespace KNmIalicBD
             }
             catch (Exception exception1)
             {
-                Exception exception = exception1;
-                Exception exception2 = exception;
-                throw new COMException(exception2.GetType().FullName.ToString() + "  " + exception.Message.ToString());
+                throw new COMException(exception1.GetType().FullName.ToString() + "  " + exception1.Message.ToString());
             }
         }
 
@@ -520,9 +494,7 @@ namespace KNmIalicBD
             }
             catch (Exception exception1)
             {
-                Exception exception = exception1;
-                Exception exception2 = exception;
-                throw new COMException(exception2.GetType().FullName.ToString() + "  " + exception.Message.ToString());
+                throw new COMException(exception1.GetType().FullName.ToString() + "  " + exception1.Message.ToString());
             }
         }
 
@@ -561,9 +533,7 @@ namespace KNmIalicBD
             }
             catch (Exception exception1)
             {
-                Exception exception = exception1;
-                Exception exception2 = exception;
-                throw new COMException(exception2.GetType().FullName.ToString() + "  " + exception.Message.ToString());
+                throw new COMException(exception1.GetType().FullName.ToString() + "  " + exception1.Message.ToString());
             }
             return num;
         }
@@ -601,9 +571,7 @@ namespace KNmIalicBD
             }
             catch (Exception exception1)
             {
-                Exception exception = exception1;
-                Exception exception2 = exception;
-                throw new COMException(exception2.GetType().FullName.ToString() + "  " + exception.Message.ToString());
+                throw new COMException(exception1.GetType().FullName.ToString() + "  " + exception1.Message.ToString());
             }
             return num;
         }
@@ -647,9 +615,7 @@ namespace KNmIalicBD
             }
             catch (Exception exception1)
             {
-                Exception exception = exception1;
-                Exception exception2 = exception;
-                throw new COMException(exception2.GetType().FullName.ToString() + "  " + exception.Message.ToString());
+                throw new COMException(exception1.GetType().FullName.ToString() + "  " + exception1.Message.ToString());
             }
             return num;
         }
