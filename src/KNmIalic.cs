@@ -1,8 +1,6 @@
 using System;
 using System.ServiceModel;
 using System.Runtime.InteropServices;
-using System.Security.Cryptography.X509Certificates;
-using System.ServiceModel.Configuration;
 using KNmIalicBD.ServiceReference;
 using KactusDiscovery;
 
@@ -312,13 +310,13 @@ namespace KNmIalicBD
             }
             catch (CommunicationException communicationException)
             {
-                p_data_out = (object)0;
+                p_data_out = 0;
                 p_txtError = communicationException.Message;
                 num = 0;
             }
             catch (TimeoutException timeoutException)
             {
-                p_data_out = (object)0;
+                p_data_out = 0;
                 p_txtError = timeoutException.Message;
                 num = 0;
             }
@@ -677,7 +675,7 @@ namespace KNmIalicBD
             }
             else
             {
-                ((ICommunicationObject)((IClientChannel)com)).Close();
+                ((IClientChannel)com).Close();
             }
         }
         #endregion
